@@ -1,0 +1,12 @@
+namespace DraneTro.Arch.View
+{
+	public interface IHasKey
+	{
+		Key key { get; }
+	}
+
+	public interface IHasVisibility
+	{
+		bool visible { get; }
+	}
+}

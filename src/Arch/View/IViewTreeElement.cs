@@ -1,0 +1,8 @@
+namespace DraneTro.Arch.View
+{
+	public interface IViewTreeElement
+	{
+		void AddChild(IViewTreeElement view);
+		void ResetModel();
+	}
+}
