@@ -2,6 +2,10 @@ using System;
 
 namespace DraneTro.Arch.Flux
 {
+	public interface IAction
+	{
+	}
+
 	public delegate object Middleware(IAction action);
 	/// <summary>
 	/// Each builder wraps the next middleware, so the order of builders sets the order of the

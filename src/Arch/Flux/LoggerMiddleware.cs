@@ -5,12 +5,18 @@ namespace DraneTro.Arch.Flux
 		private Middleware m_next;
 
 		/// <summary>
-		/// Passes actions through untouched.
+		/// Logs each action's full type name, then passes it on.
 		/// </summary>
 		Middleware IMiddleware.Apply(IMiddlewareContext context, Middleware next)
 		{
 			m_next = next;
-			return next;
+			return new Middleware(Log);
+		}
+
+		private object Log(IAction action)
+		{
+			UnityEngine.Debug.Log(ActionHelpers.GetFullType(action));
+			return m_next.Invoke(action);
 		}
 	}
 }

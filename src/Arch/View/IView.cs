@@ -24,6 +24,10 @@ namespace DraneTro.Arch.View
 		Future Hide();
 	}
 
+	public interface IAnimatedView
+	{
+	}
+
 	/// <summary>
 	/// Models implementing this cap how many leading items make up the scrollable content length.
 	/// </summary>

@@ -1,7 +1,4 @@
 using UnityEngine.UI;
-using DraneTro.DirectorSystem;
-using DraneTro.Arch.Mechanism;
-using DraneTro.Arch.Mechanism_Temporal;
 
 namespace DraneTro.Arch.View
 {
@@ -20,7 +17,7 @@ namespace DraneTro.Arch.View
 
 		Mem<IHasKey> IView<IHasKey>.source
 		{
-			set { source = (TModel)(IHasKey)value; }
+			set { source = (TModel)value.val; }
 		}
 
 		UnityEngine.Vector2 IView<IHasKey>.CalcSize(IHasKey model)

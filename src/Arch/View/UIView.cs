@@ -21,6 +21,7 @@ namespace DraneTro.Arch.View
     public abstract class UIView<TModel> :
             UIBehaviour,
             IView<TModel>,
+            IViewTreeElement,
             INodeBase
     {
         [SerializeField] 

@@ -33,6 +33,7 @@ namespace DraneTro.Arch.View.Grids
 			int startIndex = 0;
 
 			float x = 0;
+			float rowX = 0;
 			float y = m_offset.top;
 			float? height = null;
 
@@ -41,7 +42,7 @@ namespace DraneTro.Arch.View.Grids
 				var itemSize = CalcItemSize(model, itemModel);
 				// A new row starts on the first item or when the next item would overflow; the
 				// loop then measures the whole row ahead for its width and tallest height.
-				if (height == null || x + itemSize.x > maxWidth)
+				if (height == null || x - rowX + itemSize.x > maxWidth)
 				{
 					float maxHeight = itemSize.y, width = itemSize.x;
 
@@ -80,8 +81,8 @@ namespace DraneTro.Arch.View.Grids
 						break;
 					}
 
-					// Example: maxWidth 300, row width 200, centered, offsets 10/10 give x = 50.
-					x = (maxWidth - width) * alignK + m_offset.left - m_offset.right;
+					// Example: width 320, offsets 10/10 (maxWidth 300), row width 200, centered give x = 60.
+					rowX = x = (maxWidth - width) * alignK + m_offset.left;
 				}
 
 				var pos = new Vector2(x, -y);

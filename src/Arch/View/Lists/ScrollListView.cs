@@ -144,7 +144,7 @@ namespace DraneTro.Arch.View.Lists
 			var itemsContainerModel = model as IWithScrollableItemsCount;
 			int? scrollableCount = itemsContainerModel?.scrollableItemsCount;
 
-			var y = m_vertical ? m_offset.top : m_offset.left;
+			float y = m_vertical ? m_offset.top : m_offset.left;
 			var items = model.items;
 			int index = 0;
 			// Items before the viewport have no view; only their size advances the running offset.
