@@ -186,11 +186,11 @@ namespace DraneTro.Tests
 			Assert.Equal((new Vector2(0, 0.5f), new Vector2(0, 0.5f)), Anchors("ListWide", Anchor.Center, Dir.Horizontal));
 		}
 
-		static GridView Grid(H align, IHasKey[] items)
+		static GridView Grid(H align, IHasKey[] items, float width = 320)
 		{
 			_ = ItemView.prefab;
 			var grid = Helpers.Make<GridView>("grid");
-			grid.Rect(320, 0);
+			grid.Rect(width, 0);
 			grid.m_offset = new RectOffset(10, 10, 7, 3);
 			grid.m_space = new Vector2(10, 5);
 			grid.m_horizontalAlignment = align;
@@ -213,6 +213,9 @@ namespace DraneTro.Tests
 				Assert.Equal(170, grid.rectTransform.sizeDelta.y);
 				Assert.Equal(170, grid.CalcSize(grid.model).y);
 			}
+			var split = Grid(H.Left, new IHasKey[] { new Item("x", 145.25f), new Item("y", 145.25f) }, 320.5f);
+			Assert.Equal(115, split.rectTransform.sizeDelta.y);
+			Assert.Equal(115, split.CalcSize(split.model).y);
 			var empty = Grid(H.Left, new IHasKey[0]);
 			Assert.Equal(10, empty.rectTransform.sizeDelta.y);
 			Assert.Equal(10, empty.CalcSize(empty.model).y);

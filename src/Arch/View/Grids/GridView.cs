@@ -111,7 +111,7 @@ namespace DraneTro.Arch.View.Grids
 
 			var x = containerSize.x;
 			float y = 0;
-			var maxWidth = containerSize.x - m_offset.horizontal;
+			var maxWidth = (int)containerSize.x - m_offset.horizontal;
 			var items = model.items;
 
 			// An empty list has only vertical padding as its height.
