@@ -36,21 +36,21 @@ namespace DraneTro.Arch.View.Mappers
 			var end = Math.Min(models.Length, start + count);
 			var old = m_entries;
 			var entries = new List<Entry>();
-			var matched = new bool[end > start ? end - start : 0];
+			var matched = new bool[Math.Max(0, end - start)];
 
 			for (var i = start; i < end; i++)
 			{
 				var model = models[i];
-				for (var j = 0; j < old.Count; j++)
+				var view = default(TView);
+				for (var j = 0; j < old.Count && !matched[i - start]; j++)
 				{
 					var oldModel = old[j].model;
 					if (!AreModelsEquals(ref oldModel, ref model)) continue;
-					entries.Add(new Entry { model = model, view = old[j].view });
+					view = old[j].view;
 					matched[i - start] = true;
 					old.RemoveAt(j);
-					break;
 				}
-				if (!matched[i - start]) entries.Add(default(Entry));
+				entries.Add(new Entry { model = model, view = view });
 			}
 
 			foreach (var entry in old)
@@ -59,12 +59,12 @@ namespace DraneTro.Arch.View.Mappers
 				OnRemoved(entry.view);
 			}
 
-			for (var i = start; i < end; i++)
+			for (var i = 0; i < entries.Count; i++)
 			{
-				var model = models[i];
-				ViewContext.ChildIndex = i - start;
-				var view = matched[i - start] ? entries[i - start].view : OnAdded(model);
-				entries[i - start] = new Entry { model = model, view = view };
+				var model = entries[i].model;
+				ViewContext.ChildIndex = i;
+				var view = matched[i] ? entries[i].view : OnAdded(model);
+				entries[i] = new Entry { model = model, view = view };
 				view.model = model;
 				callback(view, model);
 			}
