@@ -139,6 +139,7 @@ namespace DraneTro.Tests
 			Assert.Equal(330, content.sizeDelta.y);
 			var first = content.GetChild(0);
 			list.scroll.verticalNormalizedPosition = 0;
+			Host.Frame(0);
 			Assert.Equal("3,4,5", Keys(content));
 			Assert.Equal(new Vector2(0, -185), Pos(content, 0));
 			Assert.Same(first, content.GetChild(2));
@@ -158,6 +159,7 @@ namespace DraneTro.Tests
 			Assert.Equal(new Vector2(60, 0), Pos(content, 0));
 			Assert.Equal(630, content.sizeDelta.x);
 			list.scroll.horizontalNormalizedPosition = 1;
+			Host.Frame(0);
 			Assert.Equal("3,4,5", Keys(content));
 			Assert.Equal(new Vector2(360, 0), Pos(content, 0));
 		}

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using DraneTro.Arch.View;
 using DraneTro.Async;
+using UnityEngine;
 using Xunit;
 using static DraneTro.Arch.View.MemImport;
 
@@ -28,18 +30,33 @@ namespace DraneTro.Tests
 			Assert.False(error.hasValue);
 		}
 
+		sealed class ItemNameView : UIView<ILoadObject<string>>
+		{
+			public readonly List<string> shown = new List<string>();
+
+			protected override void Render()
+			{
+				shown.Add(model.hasValue ? model.value.ToUpper() : model.loading ? "..." : model.error);
+			}
+		}
+
 		[Fact]
-		public void MutableLoadObjectRerunsItsReaction()
+		public void ViewOverMutableLoadObjectRendersOnNextFrame()
 		{
 			var load = new MutableLoadObject<string>();
-			var seen = "";
-			Atom.Reaction(() => seen = $"{load.state} {load.loading} {load.value} {load.error}").Update();
-			load.SetValue("a");
-			Assert.Equal("Value False a ", seen);
+			var view = Helpers.Make<ItemNameView>();
+			view.model = load;
 			load.SetLoading();
-			Assert.Equal("Refresh True a ", seen);
-			load.SetError("e");
-			Assert.Equal("Error False  e", seen);
+			Host.Frame(0);
+			load.SetValue("sword");
+			Assert.Equal(new[] { null, "..." }, view.shown);
+			Host.Frame(0);
+			load.SetLoading();
+			Assert.True(load.hasValue && load.loading);
+			load.SetError("lost");
+			Host.Frame(0);
+			Assert.Equal(new[] { null, "...", "SWORD", "lost" }, view.shown);
+			Assert.Null(load.value);
 			Assert.Throws<ArgumentNullException>(() => load.SetValue(null));
 			Assert.Throws<ArgumentNullException>(() => load.SetError(null));
 		}

@@ -29,7 +29,9 @@ namespace DraneTro.Tests
 			var atom = Atom.Value(new Vm("b"));
 			view.source = new Mem<Vm>(atom);
 			var c = atom.value = new Vm("c");
+			Host.Frame(0);
 			atom.value = null;
+			Host.Frame(0);
 			Assert.Same(c, view.model);
 			Assert.Equal(1, a.detached);
 			Assert.Equal(4, view.firsts.Count);
@@ -47,6 +49,7 @@ namespace DraneTro.Tests
 			Assert.False(view.child.hasModel);
 			Assert.Equal(2, a.detached);
 			atom.value = new Vm("b");
+			Host.Frame(0);
 			Assert.Single(view.firsts);
 		}
 
@@ -119,6 +122,7 @@ namespace DraneTro.Tests
 			var taps = 0;
 			view.model = new TextButton(label, () => taps++);
 			label.value = "Stop";
+			Host.Frame(0);
 			Assert.Equal("Stop", text.text);
 			button.onClick.Invoke();
 			Assert.Equal(1, taps);
@@ -153,6 +157,7 @@ namespace DraneTro.Tests
 			{
 				view.source = new Mem<Vm>(atom);
 				atom.value = new Vm("b");
+				Host.Frame(0);
 				Assert.True(ViewContext.FirstRender);
 			}
 			Assert.False(ViewContext.FirstRender);

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace DraneTro.Async
 {
 	/// <summary>
 	/// Dependency bookkeeping shared by all atoms: who read whom, the current observer, and the
-	/// queue of reactions waiting for the outermost batch (a change or a reaction run) to end.
+	/// queue of stale reactions waiting for the next frame.
 	/// </summary>
 	internal sealed class AtomNode
 	{
 		private static AtomNode s_current;
-		private static int s_batchDepth;
 		private static readonly Queue<ReactionAtom> s_pending = new Queue<ReactionAtom>();
 
 		private readonly HashSet<AtomNode> m_observers = new HashSet<AtomNode>();
@@ -38,11 +38,8 @@ namespace DraneTro.Async
 			if (m_observers.Count == 0) return;
 			var observers = new AtomNode[m_observers.Count];
 			m_observers.CopyTo(observers);
-			Batch(() =>
-			{
-				foreach (var observer in observers)
-					observer.m_invalidate();
-			});
+			foreach (var observer in observers)
+				observer.m_invalidate();
 		}
 
 		/// <summary>
@@ -70,38 +67,42 @@ namespace DraneTro.Async
 			m_sources.Clear();
 		}
 
+		/// <summary>
+		/// Queues a reaction that has gone stale; it runs on the next frame, after the writing
+		/// code has returned.
+		/// </summary>
 		public static void Schedule(ReactionAtom reaction)
 		{
 			s_pending.Enqueue(reaction);
+			AtomRunner.Ensure();
 		}
 
 		/// <summary>
-		/// Runs body, then, if it was the outermost batch, the pending reactions. After a throw
-		/// the pending ones wait for the next outermost batch to end.
+		/// Runs the stale reactions until none is left, including those that the runs make stale.
+		/// After a throw the rest wait for the next frame.
 		/// </summary>
-		public static void Batch(Action body)
+		public static void RunPending()
 		{
-			s_batchDepth++;
-			try
-			{
-				body();
-			}
-			finally
-			{
-				s_batchDepth--;
-			}
-			if (s_batchDepth > 0) return;
+			while (s_pending.Count > 0)
+				s_pending.Dequeue().RunIfStale();
+		}
+	}
 
-			s_batchDepth++;
-			try
-			{
-				while (s_pending.Count > 0)
-					s_pending.Dequeue().RunIfStale();
-			}
-			finally
-			{
-				s_batchDepth--;
-			}
+	internal sealed class AtomRunner : MonoBehaviour
+	{
+		private static AtomRunner s_instance;
+
+		public static void Ensure()
+		{
+			if (s_instance != null) return;
+			var go = new GameObject("AtomRunner");
+			DontDestroyOnLoad(go);
+			s_instance = go.AddComponent<AtomRunner>();
+		}
+
+		private void Update()
+		{
+			AtomNode.RunPending();
 		}
 	}
 }

@@ -3,9 +3,9 @@ using System;
 namespace DraneTro.Async
 {
 	/// <summary>
-	/// Runs its action on Update, then again whenever something it read changes; a change made
-	/// during another reaction's run waits until that run ends. It does not run when made, and
-	/// a change made by its own action does not run it again.
+	/// Runs its action on Update, then again on the next frame after something it read changes,
+	/// once however many changes were made; never inside the write. It does not run when made,
+	/// and a change made by its own action does not run it again.
 	/// </summary>
 	public sealed class ReactionAtom
 	{
@@ -48,7 +48,7 @@ namespace DraneTro.Async
 		{
 			m_linked = true;
 			m_stale = false;
-			AtomNode.Batch(() => m_node.Track(m_action));
+			m_node.Track(m_action);
 		}
 
 		private void Invalidate()
