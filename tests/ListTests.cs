@@ -218,6 +218,17 @@ namespace DraneTro.Tests
 			var split = Grid(H.Left, new IHasKey[] { new Item("x", 145.25f), new Item("y", 145.25f) }, 320.5f);
 			Assert.Equal(115, split.rectTransform.sizeDelta.y);
 			Assert.Equal(115, split.CalcSize(split.model).y);
+			foreach (var (width, last, lastY, height) in new[] { (76.4f, 40, -75, 89), (57.2f, 57.2f, -16, 60) })
+			{
+				var row = new IHasKey[] { new Item("a", width, 30), new Item("b", width, 30), new Item("c", width, 50), new Item("d", last, 20) };
+				var exact = Grid(H.Left, row, 250.7f);
+				exact.m_offset = new RectOffset(12, 8, 6, 4);
+				exact.m_space = new Vector2(0.4f, 9);
+				exact.model = new CollectionViewModel(() => row);
+				Assert.Equal(lastY, Pos(exact.transform, 3).y);
+				Assert.Equal(height, exact.rectTransform.sizeDelta.y);
+				Assert.Equal(height, exact.CalcSize(exact.model).y);
+			}
 			var empty = Grid(H.Left, new IHasKey[0]);
 			Assert.Equal(10, empty.rectTransform.sizeDelta.y);
 			Assert.Equal(10, empty.CalcSize(empty.model).y);

@@ -33,18 +33,19 @@ namespace DraneTro.Arch.View.Grids
 			int startIndex = 0;
 
 			float x = 0;
-			float rowX = 0;
+			int rowEnd = 0;
 			float y = m_offset.top;
 			float? height = null;
 
 			m_viewMapper.Render(items, (itemView, itemModel) =>
 			{
 				var itemSize = CalcItemSize(model, itemModel);
-				// A new row starts on the first item or when the next item would overflow; the
-				// loop then measures the whole row ahead for its width and tallest height.
-				if (height == null || x - rowX + itemSize.x > maxWidth)
+				// A new row starts on the first item and where the measured row ended; the loop
+				// measures the whole row ahead for its width, tallest height and end.
+				if (startIndex == rowEnd)
 				{
 					float maxHeight = itemSize.y, width = itemSize.x;
+					rowEnd = startIndex + 1;
 
 					// Starts after the current item, whose size already seeds width and height.
 					for (var i = startIndex + 1; i < items.Length; i++)
@@ -53,10 +54,11 @@ namespace DraneTro.Arch.View.Grids
 						var size = CalcItemSize(model, item);
 						var inc = size.x + m_space.x;
 
-						if (width + inc <= maxWidth)
+						if (width + size.x + m_space.x <= maxWidth)
 						{
 							maxHeight = Mathf.Max(maxHeight, size.y);
 							width += inc;
+							rowEnd = i + 1;
 						}
 						else
 						{
@@ -82,7 +84,7 @@ namespace DraneTro.Arch.View.Grids
 					}
 
 					// Example: width 320, offsets 10/10 (maxWidth 300), row width 200, centered give x = 60.
-					rowX = x = (maxWidth - width) * alignK + m_offset.left;
+					x = (maxWidth - width) * alignK + m_offset.left;
 				}
 
 				var pos = new Vector2(x, -y);
