@@ -17,9 +17,18 @@ namespace DraneTro.Tests
 			Future IAdvertisementProvider.Initialize() => s_slow.future;
 		}
 
+		class First : EmptyAdvertisementProvider, IAdvertisementProvider
+		{
+			public bool fail;
+			Future IAdvertisementProvider.ShowRewarded(string placement) => fail ? Failed() : ShowRewarded(placement);
+			Future IAdvertisementProvider.ShowInterstitial(string placement) => fail ? Failed() : ShowInterstitial(placement);
+			Future IAdvertisementProvider.ShowBanner(string placement) => fail ? Failed() : ShowBanner(placement);
+			static Future Failed() => Future.Sync(() => throw new AdNotAvailableException("ad", "here"));
+		}
+
 		static readonly Completer s_slow = new Completer();
-		static readonly EmptyAdvertisementProvider s_first = new EmptyAdvertisementProvider();
-		static readonly Future s_init = Ads.Initialize(new[] { s_first, new Slow() });
+		static readonly First s_first = new First();
+		static readonly Future s_init = Ads.Initialize(new IAdvertisementProvider[] { s_first, new Slow() });
 		static readonly IAdvertisementProvider s_unity = new UnityAdsAdvertisementProvider("app", true);
 		static readonly Future s_unityInit = s_unity.Initialize();
 
@@ -58,11 +67,14 @@ namespace DraneTro.Tests
 			}
 		}
 
-		static void CheckShow(string type, Func<string, Future> show, Action<Func<Future>> pre, Action<Func<Future>> post)
+		static void CheckShow(string type, string shownAd, Func<string, Future> show, Action<Func<Future>> pre, Action<Func<Future>> post)
 		{
 			var log = new List<string>();
 			AdvertisementSuccessHandler shown = (t, p, by) => log.Add($"shown {t} {p} {by == s_first}");
 			AdvertisementCancelHandler canceled = (t, p, by) => log.Add($"canceled {t} {p} {by == s_first}");
+			AdShown ad = d => log.Add(d.adType);
+			s_first.rewardedShown += ad;
+			s_first.interstitialShown += ad;
 			pre(() => { log.Add("pre"); return null; });
 			post(() => { log.Add("post"); return Future.Value(); });
 			Ads.onAdShown += shown;
@@ -70,13 +82,15 @@ namespace DraneTro.Tests
 			try
 			{
 				Assert.Null(Outcome(show("p1")));
-				ASDK.instance.result = "closed";
+				s_first.fail = true;
 				Assert.IsType<AdCanceledException>(Outcome(show("p2")));
-				Assert.Equal(new[] { "pre", $"shown {type} p1 True", "post", "pre", $"canceled {type} p2 True", "post" }, log);
+				Assert.Equal(new[] { "pre", shownAd, $"shown {type} p1 True", "post", "pre", $"canceled {type} p2 True", "post" }, log);
 			}
 			finally
 			{
-				ASDK.instance.result = "success";
+				s_first.fail = false;
+				s_first.rewardedShown -= ad;
+				s_first.interstitialShown -= ad;
 				Ads.onAdShown -= shown;
 				Ads.onAdCanceled -= canceled;
 				pre(null);
@@ -87,17 +101,17 @@ namespace DraneTro.Tests
 		[Fact]
 		public void ShowRewardedRunsHooksAroundTheAd()
 		{
-			CheckShow("Rewarded", Ads.ShowRewarded, Ads.SetPreRewardedHook, Ads.SetPostRewardedHook);
+			CheckShow("Rewarded", "Rewarded Video", Ads.ShowRewarded, Ads.SetPreRewardedHook, Ads.SetPostRewardedHook);
 		}
 
 		[Fact]
 		public void ShowInterstitialRunsHooksAroundTheAd()
 		{
-			CheckShow("Interstitial", Ads.ShowInterstitial, Ads.SetPreInterstitialHook, Ads.SetPostInterstitialHook);
+			CheckShow("Interstitial", "Interstitial", Ads.ShowInterstitial, Ads.SetPreInterstitialHook, Ads.SetPostInterstitialHook);
 		}
 
 		[Fact]
-		public void BannerAndShowAdFollowTheSdkResult()
+		public void BannerFollowsTheProviderAndShowAdTheSdk()
 		{
 			var events = 0;
 			AdvertisementSuccessHandler shown = (t, p, by) => events++;
@@ -110,14 +124,16 @@ namespace DraneTro.Tests
 				ASDK.instance.result = "failed";
 				Assert.IsType<AdCanceledException>(Outcome(Ads.ShowAd("ad2")));
 				Assert.Equal(0, events);
+				s_first.fail = true;
 				Assert.IsType<AdCanceledException>(Outcome(Ads.ShowBanner("banner1")));
-				ASDK.instance.result = "success";
+				s_first.fail = false;
 				Assert.Null(Outcome(Ads.ShowBanner("banner2")));
 				Assert.Null(Outcome(Ads.HideBanner()));
 			}
 			finally
 			{
 				ASDK.instance.result = "success";
+				s_first.fail = false;
 				Ads.onAdShown -= shown;
 				Ads.onAdCanceled -= canceled;
 			}

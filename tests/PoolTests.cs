@@ -24,6 +24,11 @@ namespace DraneTro.Tests
 			Assert.Same(obj, GameObjectPool.Instantiate(prefab, parent));
 			Assert.True(obj.activeSelf);
 			Assert.Same(parent, obj.transform.parent);
+			GameObjectPool.Recycle(obj, resetParent: false);
+			UnityEngine.Object.Destroy(parent.gameObject);
+			var fresh = GameObjectPool.Instantiate(prefab);
+			Assert.True(fresh && fresh != obj);
+			Assert.Equal(0, pool.count);
 		}
 
 		[Fact]

@@ -173,6 +173,10 @@ namespace DraneTro.Tests
 			Assert.Equal(0.5f, group.alpha);
 			Host.Frame(0.5f);
 			Assert.False(view.gameObject.activeSelf);
+			var (disabled, _, cut) = FirstShow("first-render-disable");
+			Host.Frame(0.25f);
+			disabled.gameObject.SetActive(false);
+			Assert.True(Done(cut));
 		}
 	}
 }

@@ -62,8 +62,12 @@ namespace DraneTro.Tests
 				view.model = a;
 				Assert.Same(a, view.model);
 				var b = new Item("b");
-				view.source = new Mem<IHasKey>(Atom.Value<IHasKey>(b));
+				var atom = Atom.Value<IHasKey>(b);
+				view.source = new Mem<IHasKey>(atom);
 				Assert.Same(b, view.model);
+				var c = atom.value = new Item("c");
+				Host.Frame(0);
+				Assert.Same(c, view.model);
 				Assert.Equal(new Vector2(30, 40), view.CalcSize(a));
 				Assert.Throws<InvalidCastException>(() => view.model = new Vm("x"));
 			}

@@ -186,15 +186,15 @@ namespace DraneTro.Advertisements {
 
 		private static Future Waterfall(
 			string adType, string placement, Func<IAdvertisementProvider, bool> ready, Func<IAdvertisementProvider, Future> show, Func<Future> noFill) {
-				// Events index m_providers at 0, so Initialize must have run with at least one
-				// provider or the callback throws. Only the exact result "success" completes the
-				// future; any other result raises onAdCanceled and fails it with
-				// AdCanceledException.
+				// Shows through m_providers at 0, so Initialize must have run with at least one
+				// provider or this throws. Only a completed show completes the future; a failed one
+				// raises onAdCanceled and fails it with AdCanceledException.
 				var completer = new Completer();
 				Action<int> loop = (int index) => {
 
-					UE.ASDK.instance.showRewardVideo(placement, result => {
-						if("success".Equals(result))
+					var shown = show(m_providers[index]);
+					shown.WhenComplete(() => {
+						if(shown.TryGetOutcome(out var error) && error == null)
 						{
 							if (Advertisement.onAdShown != null)
 								Advertisement.onAdShown(adType, placement, m_providers[index]);
@@ -206,6 +206,7 @@ namespace DraneTro.Advertisements {
 								Advertisement.onAdCanceled(adType, placement, m_providers[index]);
 							completer.CompleteException(new AdCanceledException());
 						}
+						return null;
 					});
 				};
 				loop(0);

@@ -34,6 +34,10 @@ namespace DraneTro.Pools
 			{
 				GameObject obj;
 
+				// An object destroyed with the parent it was left under reads as null: skip it.
+				while (m_stack.Count > 0 && m_stack.Peek() == null)
+					m_stack.Pop();
+
 				if (m_stack.Count > 0)
 				{
 					obj = m_stack.Pop();

@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's Object, GameObject and ScriptableObject members that DraneTro
-// calls, since Unity isn't on this machine. No scenes and no Destroy: objects live until collected.
+// calls, since Unity isn't on this machine. No scenes; Destroy only marks objects, which then read as null.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,7 @@ namespace UnityEngine
 		private static int s_lastID;
 		private readonly int m_instanceID = ++s_lastID;
 		private string m_name = "";
+		private bool m_destroyed;
 
 		public virtual string name
 		{
@@ -24,6 +25,19 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
+		}
+
+		/// <summary>
+		/// Destroys at once, with no messages, where Unity waits for the frame's end; a GameObject
+		/// takes its children with it, but its components still read as alive.
+		/// </summary>
+		public static void Destroy(Object obj)
+		{
+			if (obj == null) return;
+			var gameObject = obj as GameObject;
+			for (var i = 0; gameObject != null && i < gameObject.transform.childCount; i++)
+				Destroy(gameObject.transform.GetChild(i).gameObject);
+			obj.m_destroyed = true;
 		}
 
 		/// <summary>
@@ -63,17 +77,17 @@ namespace UnityEngine
 
 		public static implicit operator bool(Object obj)
 		{
-			return !ReferenceEquals(obj, null);
+			return !ReferenceEquals(obj, null) && !obj.m_destroyed;
 		}
 
 		public static bool operator ==(Object a, Object b)
 		{
-			return ReferenceEquals(a, b);
+			return ReferenceEquals(a, b) || (!a && !b);
 		}
 
 		public static bool operator !=(Object a, Object b)
 		{
-			return !ReferenceEquals(a, b);
+			return !(a == b);
 		}
 
 		public override bool Equals(object other)

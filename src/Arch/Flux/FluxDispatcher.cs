@@ -78,9 +78,9 @@ namespace DraneTro.Arch.Flux
 				CallbackData data;
 				m_callbacks.TryGetValue(token, out data);
 
-				// A callback already taken during this dispatch, whether finished or still
-				// running, is skipped.
-				if (data.pendingID == m_dispatchID)
+				// A token with no callback, and a callback already taken during this dispatch,
+				// whether finished or still running, are skipped.
+				if (data == null || data.pendingID == m_dispatchID)
 					continue;
 
 				InvokeCallback(data);

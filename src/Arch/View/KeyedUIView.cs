@@ -22,7 +22,7 @@ namespace DraneTro.Arch.View
         
         Mem<IHasKey> IView<IHasKey>.source
         {
-            set => source = (Mem<TModel>) (TModel) value.val;
+            set => source = MemImport.Mem(() => (TModel) value.val);
         }
         
         Vector2 IView<IHasKey>.CalcSize(IHasKey model) => CalcSize((TModel) model);

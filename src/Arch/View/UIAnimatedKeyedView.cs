@@ -17,7 +17,7 @@ namespace DraneTro.Arch.View
 
 		Mem<IHasKey> IView<IHasKey>.source
 		{
-			set { source = (TModel)value.val; }
+			set { source = MemImport.Mem(() => (TModel)value.val); }
 		}
 
 		UnityEngine.Vector2 IView<IHasKey>.CalcSize(IHasKey model)

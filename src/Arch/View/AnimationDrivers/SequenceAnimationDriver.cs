@@ -37,6 +37,7 @@ namespace DraneTro.Arch.View.AnimationDrivers
 				var tween = Tween.sequence(Tween.delay(interval), customTween);
 				var result = new Completer();
 				tween.externComplete = () => result.Complete();
+				tween.externCancel = () => result.Complete();
 				gameObject.StartTween(tween, ref m_tween);
 				return result.future;
 			}
