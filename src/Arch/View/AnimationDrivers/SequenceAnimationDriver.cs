@@ -35,11 +35,7 @@ namespace DraneTro.Arch.View.AnimationDrivers
 				var customTween = m_firstRenderAnimation.CreateTween(this);
 				customTween.externStart = () => gameObject.SetActive(true);
 				var tween = Tween.sequence(Tween.delay(interval), customTween);
-				var result = new Completer();
-				tween.externComplete = () => result.Complete();
-				tween.externCancel = () => result.Complete();
-				gameObject.StartTween(tween, ref m_tween);
-				return result.future;
+				return gameObject.StartTweenAsFuture(tween, ref m_tween);
 			}
 
 			return base.Show(view);
