@@ -37,7 +37,7 @@ namespace DraneTro.Arch.View
         private Mem<TModel> m_source;
         private readonly ViewRenderScope m_renderScope = new ViewRenderScope();
          
-        private readonly List<IViewTreeElement> m_childrens = new List<IViewTreeElement>();
+        private readonly List<IViewTreeElement> m_children = new List<IViewTreeElement>();
 
         private ReactionAtom m_renderAtom;
 
@@ -98,7 +98,7 @@ namespace DraneTro.Arch.View
                 {
                     WillModelReset();
 
-                    foreach (var child in m_childrens)
+                    foreach (var child in m_children)
                         child.ResetModel();
                     
                     DetachViewFromModel(m_model);
@@ -113,7 +113,7 @@ namespace DraneTro.Arch.View
 
         void IViewTreeElement.AddChild(IViewTreeElement view)
         {
-            m_childrens.Add(view);
+            m_children.Add(view);
         }
         
         void IViewTreeElement.ResetModel()
@@ -153,7 +153,7 @@ namespace DraneTro.Arch.View
                 {
                     // Children are rebuilt on every render, because views whose source is set
                     // inside Render register again.
-                    m_childrens.Clear();
+                    m_children.Clear();
                     Render();   
                 }
             }
