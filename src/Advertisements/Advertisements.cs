@@ -4,8 +4,6 @@ using UE;
 
 namespace DraneTro.Advertisements {
 	public static class Advertisement {
-		static Advertisement() => m_initialized = false;
-
 		static IAdvertisementProvider[] m_providers;
 
 		static bool m_initialized;

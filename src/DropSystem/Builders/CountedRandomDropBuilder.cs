@@ -49,7 +49,7 @@ namespace DraneTro.DropSystem.Builders
 				.Select(d => new { drop = d, leftDrops = Mathf.Max(0, d.count - GetDropCount(context, d.guid)) })
 				.ToArray();
 			var allDrops = drops.Sum(d => d.leftDrops);
-			var rnd = context.NextRandom(0f, (float)allDrops);
+			var rnd = context.NextRandom(0f, allDrops);
 			var value = 0f;
 			// Walks the running total until it reaches the random value; the choice relies on
 			// NextRandom staying within 0 to the total.

@@ -122,7 +122,6 @@ namespace DraneTro.Arch.View.Grids
 			var size = CalcItemSize(model, items[0]);
 			var height = size.y;
 			var width = size.x;
-			int rows = 1;
 			for (int i = 1; i < items.Length; i++)
 			{
 				var item = items[i];
@@ -137,7 +136,6 @@ namespace DraneTro.Arch.View.Grids
 					y += height + m_space.y;
 					width = size.x;
 					height = size.y;
-					rows++;
 				}
 			}
 
